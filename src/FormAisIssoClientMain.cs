@@ -178,7 +178,12 @@ namespace AisIssoClientBase {
         }
 
         private void FormAisIssoClientMain_Load(object sender, EventArgs e) {
+            refreshTitle();
+        }
 
+        private void Default_StyleChanged(object sender, EventArgs e) {
+            Properties.Settings.Default.theme = DevExpress.LookAndFeel.UserLookAndFeel.Default.SkinName;
+            Properties.Settings.Default.Save();
         }
     }
 
