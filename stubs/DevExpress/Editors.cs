@@ -36,6 +36,14 @@ namespace DevExpress.XtraEditors
             base.OnLoad(e);
         }
 
+        // Windows asks a form for help on F1; Mono's Windows Forms does not.
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData != Keys.F1) return base.ProcessCmdKey(ref msg, keyData);
+            OnHelpRequested(new HelpEventArgs(MousePosition));
+            return true;
+        }
+
         protected override void Dispose(bool disposing)
         {
             UserLookAndFeel.Default.StyleChanged -= ApplySkin;
