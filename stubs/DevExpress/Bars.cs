@@ -51,7 +51,7 @@ namespace DevExpress.XtraBars
             }
         }
 
-        public void PerformClick() => OnClick(null);
+        public void PerformClick() => OnClick(Links.FirstOrDefault());
 
         internal void OnClick(BarItemLink link) => ItemClick?.Invoke(this, new ItemClickEventArgs(this, link));
 
