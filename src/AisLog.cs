@@ -9,7 +9,7 @@ namespace AisLog
     /// </summary>
     public static class aisLogger
     {
-        public static string FileName => Path.Combine(aisAppCoordinator.UserAppDir, "client.log");
+        static string FileName => Path.Combine(aisAppCoordinator.UserAppDir, "client.log");
 
         public static void Write(string message)
         {

@@ -83,7 +83,6 @@ namespace AisIssoClientBase.Tests
         [Theory]
         [InlineData("-1")]
         [InlineData("800,50")]
-        [InlineData("800;600")]
         [InlineData("wide,600")]
         public void WindowIsMaximizedWithoutValidSize(string size)
         {

@@ -118,7 +118,7 @@ namespace DevExpress.XtraBars
         // A link container in a sub-menu shows its own links in the sub-menu's place.
         internal override void FillDropDown(ToolStripMenuItem view)
         {
-            view.DropDownItems.Add(new ToolStripSeparator());
+            view.DropDownItems.Add(new ToolStripSeparator()); // an empty drop-down does not open
             view.DropDownOpening += (sender, e) =>
             {
                 view.DropDownItems.Clear();
@@ -231,7 +231,7 @@ namespace DevExpress.XtraBars.Ribbon
             header.Items.Clear();
             body.Items.Clear();
             var menu = new ToolStripDropDownButton(ApplicationButtonText);
-            menu.DropDownItems.Add(new ToolStripSeparator());
+            menu.DropDownItems.Add(new ToolStripSeparator()); // an empty drop-down does not open
             menu.DropDownOpening += (sender, e) =>
             {
                 menu.DropDownItems.Clear();
