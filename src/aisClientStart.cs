@@ -30,13 +30,15 @@ namespace AisIssoClientBase
         {
             var context = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);
+            var server = ChannelFactory<IAis7ConnectService>.CreateChannel(aisConnectAddress.Binding(),
+                new EndpointAddress(aisConnectAddress.Uri(host, port)));
             try
             {
-                return call(ChannelFactory<IAis7ConnectService>.CreateChannel(aisConnectAddress.Binding(),
-                    new EndpointAddress(aisConnectAddress.Uri(host, port))));
+                return call(server);
             }
             finally
             {
+                ((ICommunicationObject)server).Abort();
                 SynchronizationContext.SetSynchronizationContext(context);
             }
         }
