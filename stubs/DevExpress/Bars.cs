@@ -67,8 +67,14 @@ namespace DevExpress.XtraBars
 
     public class LinkPersistInfo
     {
-        public LinkPersistInfo(BarItem item) { Item = item; }
+        public LinkPersistInfo(BarItem item)
+        {
+            Item = item;
+            Link = item.CreateLink();
+        }
+
         public BarItem Item { get; }
+        internal BarItemLink Link { get; }
     }
 
     public class BarSubItem : BarItem
@@ -124,7 +130,7 @@ namespace DevExpress.XtraBars
                 view.DropDownItems.Clear();
                 foreach (var info in ((BarSubItem)Item).LinksPersistInfo)
                     BarItemLinkCollection.AddViews(view.DropDownItems,
-                        info.Item is BarLinkContainerItem container ? container.ItemLinks : new List<BarItemLink> { info.Item.CreateLink() });
+                        info.Item is BarLinkContainerItem container ? container.ItemLinks : new List<BarItemLink> { info.Link });
             };
         }
     }
