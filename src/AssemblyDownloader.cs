@@ -11,12 +11,11 @@ namespace AisIssoClientBase
         public AssemblyDownloader(string name)
         {
             assemblyName = name;
-            Start();
         }
 
         public event EventHandler Finished;
 
-        private void Start()
+        public void Start()
         {
             try
             {

@@ -140,7 +140,7 @@ namespace AisIssoClientBase
             {
                 Mutex mutex = null;
                 Mutex.TryOpenExisting(MutexName, out mutex);
-                return mutex == null;
+                using (mutex) return mutex == null;
             }
         }
 
@@ -273,8 +273,10 @@ namespace AisIssoClientBase
             short fileThreads = 0;
             foreach (IAis7Connect.ais7Assembly assembly in assemblyList.AList)
             {
-                new AssemblyDownloader(assembly.name).Finished += (sender, args) => fileThreads--;
+                AssemblyDownloader downloader = new AssemblyDownloader(assembly.name);
+                downloader.Finished += (sender, args) => fileThreads--;
                 fileThreads++;
+                downloader.Start();
             }
 
             //--- Исключить сборки, которые есть в папке приложения ---

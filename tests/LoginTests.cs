@@ -149,6 +149,13 @@ namespace AisIssoClientBase.Tests
             File.SetLastWriteTime(local, new DateTime(2020, 1, 1));
             using (new Dialogs()) TestEnv.LogIn();
             Assert.Equal(new DateTime(2020, 1, 1), File.GetLastWriteTime(local));
+
+            //--- A downloader tells its subscribers that it has finished ---
+            bool finished = false;
+            AssemblyDownloader downloader = new AssemblyDownloader("Reito.dll");
+            downloader.Finished += (sender, args) => finished = true;
+            downloader.Start();
+            Assert.True(finished);
         }
 
         [Fact]
