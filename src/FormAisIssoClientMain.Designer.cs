@@ -50,7 +50,7 @@ namespace AisIssoClientBase {
             this.ribbonPageMain});
             this.ribbonControl.RibbonStyle = DevExpress.XtraBars.Ribbon.RibbonControlStyle.Office2013;
             this.ribbonControl.Size = new System.Drawing.Size(1572, 206);
-            this.ribbonControl.SelectedPageChanged += new System.EventHandler(this.ribbonControl1_SelectedPageChanged);
+            this.ribbonControl.SelectedPageChanged += new System.EventHandler(this.ribbonControl_SelectedPageChanged);
             // 
             // applicationMenu
             // 
@@ -73,7 +73,7 @@ namespace AisIssoClientBase {
             this.barStaticItemAbout.Id = 12;
             this.barStaticItemAbout.ImageOptions.Image = global::AisIssoClientBase.Properties.Resources.info;
             this.barStaticItemAbout.Name = "barStaticItemAbout";
-            this.barStaticItemAbout.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.barButtonItemAbout_ItemClick);
+            this.barStaticItemAbout.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.barStaticItemAbout_ItemClick);
             // 
             // barStaticItemLegend
             // 

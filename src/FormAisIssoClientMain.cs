@@ -35,7 +35,7 @@ namespace AisIssoClientBase {
                 if (m != null && m.GetType().GetMethod("TitleVersion") != null)
                     return (string)m.GetType().GetMethod("TitleVersion").Invoke(m, null);
                 else {
-                    var ver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+                    var ver = Assembly.GetExecutingAssembly().GetName().Version;
                     return string.Format("{0}.{1}", ver.Major, ver.Minor);
                 }
             }
@@ -49,7 +49,7 @@ namespace AisIssoClientBase {
 
         public FormAisIssoClientMain(int databaseId) {
             InitializeComponent();
-            var closeBtn = new DevExpress.XtraBars.BarButtonItem() { Caption = $"Выход", LargeGlyph = Properties.Resources.exit_32, Name = "sbClose" };
+            var closeBtn = new BarButtonItem() { Caption = "Выход", LargeGlyph = Properties.Resources.exit_32, Name = "sbClose" };
             applicationMenu.ItemLinks.Add(closeBtn, true);
             closeBtn.ItemClick += (object sender, ItemClickEventArgs e) => Close();
 
@@ -81,13 +81,13 @@ namespace AisIssoClientBase {
 
                 if (!e.Cancel) {
                     try {
-                        aisAppCoordinator.Instance.GetModule<AisIssoClientBase.aisClientStart>().Disconnect();
+                        aisAppCoordinator.Instance.GetModule<aisClientStart>().Disconnect();
                     }
                     catch { }
-                    Console.WriteLine($"Closing application form");
+                    Console.WriteLine("Closing application form");
                 }
                 else {
-                    Console.WriteLine($"Closing application form CANCELED");
+                    Console.WriteLine("Closing application form CANCELED");
                 }
             };
 
@@ -119,12 +119,12 @@ namespace AisIssoClientBase {
                     WindowState = FormWindowState.Maximized;
                 else {
                     try {
-                        int Width = int.Parse(size.Split(',')[0]);
-                        int Height = int.Parse(size.Split(',')[1]);
-                        if (Math.Min(Width, Height) < 100)
+                        int width = int.Parse(size.Split(',')[0]);
+                        int height = int.Parse(size.Split(',')[1]);
+                        if (Math.Min(width, height) < 100)
                             WindowState = FormWindowState.Maximized;
                         else
-                            Size = new Size(Width, Height);
+                            Size = new Size(width, height);
                     }
                     catch {
                         WindowState = FormWindowState.Maximized;
@@ -134,7 +134,7 @@ namespace AisIssoClientBase {
                 ribbonControl.ApplicationButtonText = aisAppCoordinator.Instance.AppName;
             };
             HelpRequested += (object sender, HelpEventArgs e) =>
-                System.Diagnostics.Process.Start($"{aisAppCoordinator.Instance.PortalAddress}/Help");
+                Process.Start($"{aisAppCoordinator.Instance.PortalAddress}/Help");
 
             MdiChildActivate += (object sender, EventArgs e) => {
                 var f = ActiveMdiChild;
@@ -149,12 +149,12 @@ namespace AisIssoClientBase {
             };
         }
 
-        private void barButtonItemAbout_ItemClick(object sender, ItemClickEventArgs e) {
+        private void barStaticItemAbout_ItemClick(object sender, ItemClickEventArgs e) {
             FromAisAbout fa = new FromAisAbout();
             fa.ShowDialog(this);
         }
 
-        private void ribbonControl1_SelectedPageChanged(object sender, EventArgs e) {
+        private void ribbonControl_SelectedPageChanged(object sender, EventArgs e) {
             if (ribbonControl.SelectedPage != null && ribbonControl.SelectedPage.Tag is aisClientInterfaceModule)
                 (ribbonControl.SelectedPage.Tag as aisClientInterfaceModule).Activate();
 
@@ -190,7 +190,7 @@ namespace AisIssoClientBase {
     class ais7ZOrder : List<Form>
     {
         public bool Skip { get; protected set; } = false;
-        private void MooveTop(Form form) {
+        private void MoveTop(Form form) {
             if (form == this[0])
                 return;
             base.Remove(form);
@@ -205,7 +205,7 @@ namespace AisIssoClientBase {
             if (form == null)
                 return;
             if (this.Contains(form)) {
-                MooveTop(form);
+                MoveTop(form);
             }
             else {
                 if (form.TopMost)
