@@ -3,7 +3,6 @@ using AisIssoClientBase.Properties;
 using AisLog;
 using AisModuleCore;
 using AisModuleCoreUI;
-using DevExpress.Data.Helpers;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using IAisConnect;
@@ -122,7 +121,7 @@ namespace AisIssoClientBase
                 pbWarning.Visible = true;
                 defaultToolTipController.SetToolTip(pbWarning, 
                                       "Ошибка подключения к серверу по адресу " + textBoxAddrWCF.Text);
-                AisLog.aisLogger.Write(e);
+                aisLogger.Write(e);
                 Application.DoEvents();
             }
 
@@ -203,10 +202,10 @@ namespace AisIssoClientBase
             {
                 //--- Refresh list of server hosts ---
                 var serverHosts = new List<string>(textBoxAddrWCF.Properties.Items.Cast<string>());
-                int hostIndex = serverHosts.ConvertAll(i => i.ToLower()).ToList().IndexOf(textBoxAddrWCF.Text.ToLower());
+                int hostIndex = serverHosts.ConvertAll(i => i.ToLower()).IndexOf(textBoxAddrWCF.Text.ToLower());
                 if (hostIndex >= 0) serverHosts.RemoveAt(hostIndex);
                 serverHosts.Insert(0, textBoxAddrWCF.Text);
-                Settings.Default.serverHost = string.Join(";", serverHosts.ToArray());
+                Settings.Default.serverHost = string.Join(";", serverHosts);
                 Settings.Default.Save();
 
                 //--- Login client app ---
@@ -249,7 +248,7 @@ namespace AisIssoClientBase
                 }
                 catch (Exception e)
                 {
-                    AisLog.aisLogger.Write(e);
+                    aisLogger.Write(e);
                 }
             }
 
@@ -294,7 +293,7 @@ namespace AisIssoClientBase
             }
             catch (ReflectionTypeLoadException e)
             {
-                foreach (Exception exception in e.LoaderExceptions) AisLog.aisLogger.Write(exception);
+                foreach (Exception exception in e.LoaderExceptions) aisLogger.Write(exception);
                 throw new Exception("Загрузка клиентских модулей выполнена с ошибками. См. лог клиента");
             }
 
@@ -311,9 +310,9 @@ namespace AisIssoClientBase
         /// </summary>
         Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
-            if (args.Name.IndexOf(Convert.ToChar(",")) > 0)
+            if (args.Name.IndexOf(',') > 0)
             {
-                string file = aisAppCoordinator.UserAppDir + @"\" + args.Name.Substring(0, args.Name.IndexOf(Convert.ToChar(","))) + ".dll";
+                string file = aisAppCoordinator.UserAppDir + @"\" + args.Name.Substring(0, args.Name.IndexOf(',')) + ".dll";
                 if (File.Exists(file)) return Assembly.LoadFrom(file);
             }
             else

@@ -41,11 +41,6 @@ namespace DevExpress.Utils.Svg
     }
 }
 
-namespace DevExpress.Data.Helpers
-{
-    class NamespaceMarker { }
-}
-
 namespace DevExpress.LookAndFeel
 {
     public class UserLookAndFeel
